@@ -1,0 +1,13 @@
+namespace QVAppOnDemand
+{
+    public partial class _Default
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlHead Head1;
+
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.Label lblError;
+
+        protected global::System.Web.UI.WebControls.HyperLink lnkOpen;
+    }
+}
