@@ -10,8 +10,8 @@ using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using System.Linq;
 using System.Collections.Generic;
-using DocumentReloader.ServiceSupport;
-using DocumentReloader.QMSBackendReference;
+using QVAppOnDemand.ServiceSupport;
+using QVAppOnDemand.QMSBackendService;
 using System.ComponentModel;
 using System.Dynamic;
 using System.ServiceModel.Description;
@@ -37,10 +37,10 @@ namespace DocumentReloader
         string QMSURL = System.Configuration.ConfigurationManager.AppSettings["QMSAPIURL"];
         string SQLconn = System.Configuration.ConfigurationManager.AppSettings["SQLconn"];
 
-        QMSBackendReference.QMSClient Client;
-        QMSBackendReference.ServiceInfo[] MyQDS;
+        QVAppOnDemand.QMSBackendService.QMSClient Client;
+        QVAppOnDemand.QMSBackendService.ServiceInfo[] MyQDS;
         string targetDoc;
-        QMSBackendReference.DocumentTask targetTask;
+        QVAppOnDemand.QMSBackendService.DocumentTask targetTask;
 
         protected void Page_Load(object sender, EventArgs e)
         {

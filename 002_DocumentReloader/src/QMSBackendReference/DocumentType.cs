@@ -1,0 +1,4 @@
+namespace DocumentReloader.QMSBackendReference {
+
+    public enum DocumentType { SourceDocument }
+}
