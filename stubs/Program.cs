@@ -1,6 +1,8 @@
 // Stand-in host for what the program talks to and can't be had here: the QlikView Management
-// Service (QMSService). Started by start.sh from the repo root; it reads the repo's Web.config.
+// Service (QMSService) and SQL Server (TdsListener). Started by start.sh from the repo root; it
+// reads the repo's Web.config.
 using System;
+using System.Data.SqlClient;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
@@ -20,6 +22,10 @@ namespace Stubs
             host.AddServiceEndpoint(typeof(IQMS), new BasicHttpBinding(), "");
             host.Open();
             Console.WriteLine("QMS stand-in listening on " + appSettings["QMSAPIURL"]);
+
+            string dataSource = new SqlConnectionStringBuilder(appSettings["SQLconn"]).DataSource;
+            new TdsListener(int.Parse(dataSource.Substring(dataSource.IndexOf(',') + 1)), "stubs").Start();
+            Console.WriteLine("SQL Server stand-in listening on " + dataSource);
 
             Thread.Sleep(Timeout.Infinite);
         }
