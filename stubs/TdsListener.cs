@@ -126,19 +126,17 @@ namespace Stubs
 
         private static byte[] LoginResponse()
         {
-            var token = new BinaryWriter(new MemoryStream());
-            token.Write((byte)0x01);
-            token.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 });
-            WriteBVarChar(token, "Stand-in SQL Server");
-            token.Write(new byte[] { 0x0B, 0x00, 0x00, 0x00 });
-            byte[] loginAck = ((MemoryStream)token.BaseStream).ToArray();
-
-            var response = new BinaryWriter(new MemoryStream());
-            response.Write((byte)0xAD);
-            response.Write((ushort)loginAck.Length);
-            response.Write(loginAck);
-            WriteDone(response, 0x00, 0, 0);
-            return ((MemoryStream)response.BaseStream).ToArray();
+            return Write(response =>
+            {
+                WriteToken(response, 0xAD, loginAck =>
+                {
+                    loginAck.Write((byte)0x01);
+                    loginAck.Write(new byte[] { 0x74, 0x00, 0x00, 0x04 });
+                    WriteBVarChar(loginAck, "Stand-in SQL Server");
+                    loginAck.Write(new byte[] { 0x0B, 0x00, 0x00, 0x00 });
+                });
+                WriteDone(response, 0x00, 0, 0);
+            });
         }
 
         private byte[] BatchResponse(string sql)
@@ -151,50 +149,65 @@ namespace Stubs
                 return Error("Invalid object name '" + select.Groups[1].Value + "'.");
 
             string[][] lines = File.ReadAllLines(file).Where(line => line.Length > 0).Select(line => line.Split('\t')).ToArray();
-            var response = new BinaryWriter(new MemoryStream());
-            response.Write((byte)0x81);
-            response.Write((ushort)lines[0].Length);
-            foreach (string column in lines[0])
+            return Write(response =>
             {
-                response.Write(0);
-                response.Write((ushort)0x0001);
-                response.Write((byte)0xE7);
-                response.Write((ushort)8000);
-                response.Write(Collation);
-                WriteBVarChar(response, column);
-            }
-            foreach (string[] row in lines.Skip(1))
-            {
-                response.Write((byte)0xD1);
-                foreach (string value in row)
+                response.Write((byte)0x81);
+                response.Write((ushort)lines[0].Length);
+                foreach (string column in lines[0])
                 {
-                    response.Write((ushort)(value.Length * 2));
-                    response.Write(Encoding.Unicode.GetBytes(value));
+                    response.Write(0);
+                    response.Write((ushort)0x0001);
+                    response.Write((byte)0xE7);
+                    response.Write((ushort)8000);
+                    response.Write(Collation);
+                    WriteBVarChar(response, column);
                 }
-            }
-            WriteDone(response, 0x10, 0xC1, lines.Length - 1);
-            return ((MemoryStream)response.BaseStream).ToArray();
+                foreach (string[] row in lines.Skip(1))
+                {
+                    response.Write((byte)0xD1);
+                    foreach (string value in row)
+                    {
+                        response.Write((ushort)(value.Length * 2));
+                        response.Write(Encoding.Unicode.GetBytes(value));
+                    }
+                }
+                WriteDone(response, 0x10, 0xC1, lines.Length - 1);
+            });
         }
 
         private static byte[] Error(string text)
         {
-            var token = new BinaryWriter(new MemoryStream());
-            token.Write(208);
-            token.Write((byte)1);
-            token.Write((byte)16);
-            token.Write((ushort)text.Length);
-            token.Write(Encoding.Unicode.GetBytes(text));
-            WriteBVarChar(token, "localhost");
-            WriteBVarChar(token, "");
-            token.Write(1);
-            byte[] error = ((MemoryStream)token.BaseStream).ToArray();
+            return Write(response =>
+            {
+                WriteToken(response, 0xAA, error =>
+                {
+                    error.Write(208);
+                    error.Write((byte)1);
+                    error.Write((byte)16);
+                    error.Write((ushort)text.Length);
+                    error.Write(Encoding.Unicode.GetBytes(text));
+                    WriteBVarChar(error, "localhost");
+                    WriteBVarChar(error, "");
+                    error.Write(1);
+                });
+                WriteDone(response, 0x02, 0, 0);
+            });
+        }
 
-            var response = new BinaryWriter(new MemoryStream());
-            response.Write((byte)0xAA);
-            response.Write((ushort)error.Length);
-            response.Write(error);
-            WriteDone(response, 0x02, 0, 0);
-            return ((MemoryStream)response.BaseStream).ToArray();
+        private static byte[] Write(Action<BinaryWriter> write)
+        {
+            var stream = new MemoryStream();
+            write(new BinaryWriter(stream));
+            return stream.ToArray();
+        }
+
+        /// <summary>Writes a token whose body is preceded by its length.</summary>
+        private static void WriteToken(BinaryWriter writer, byte type, Action<BinaryWriter> body)
+        {
+            byte[] bytes = Write(body);
+            writer.Write(type);
+            writer.Write((ushort)bytes.Length);
+            writer.Write(bytes);
         }
 
         private static void WriteBVarChar(BinaryWriter writer, string text)
