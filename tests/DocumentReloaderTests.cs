@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -23,7 +22,7 @@ namespace Tests
 
         private int Triggered(string parameters)
         {
-            return program.Output.Count(line => line == "Triggered task 'OnDemand Reload Task for - Golf Quest_XXX.qvw' EDXparms=" + parameters);
+            return program.Printed("Triggered task 'OnDemand Reload Task for - Golf Quest_XXX.qvw' EDXparms=" + parameters);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -15,11 +14,6 @@ namespace Tests
             this.program = program;
         }
 
-        private int Triggered(string line)
-        {
-            return program.Output.Count(l => l == line);
-        }
-
         [Fact]
         public void CopiesTheTemplateTriggersItsTaskAndShowsTheLink()
         {
@@ -29,7 +23,7 @@ namespace Tests
 
             Assert.Contains("<a id=\"lnkOpen\" href=\"http://localhost/QvAJAXZfc/opendoc.htm?document=Golf Quest_Sales01\">", page);
             Assert.True(File.Exists(program.SourceDocument("Golf Quest_Sales01.qvw")));
-            Assert.Equal(1, Triggered("Triggered task 'OnDemand Reload Task for - Golf Quest_Sales01' EDXparms=USER1"));
+            Assert.Equal(1, program.Printed("Triggered task 'OnDemand Reload Task for - Golf Quest_Sales01' EDXparms=USER1"));
         }
 
         [Fact]
@@ -49,14 +43,14 @@ namespace Tests
             string url = Page + "?app=~Sales03&EDXparms=USER3";
             string trigger = "Triggered task 'OnDemand Reload Task for - Golf Quest_Sales03' EDXparms=USER3";
             string page = program.Get(url);
-            int before = Triggered(trigger);
+            int before = program.Printed(trigger);
 
             page = program.PostBack(url, page, "ctl01");
 
             // Page_Load runs the sequence on the postback too; the click clears the label and runs it again.
             Assert.Contains("<span id=\"lblError\"></span>", page);
             Assert.Contains("<a id=\"lnkOpen\" href=\"http://localhost/QvAJAXZfc/opendoc.htm?document=Golf Quest_Sales03\">", page);
-            Assert.Equal(before + 2, Triggered(trigger));
+            Assert.Equal(before + 2, program.Printed(trigger));
         }
     }
 }

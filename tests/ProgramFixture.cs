@@ -39,6 +39,12 @@ namespace Tests
             get { lock (output) return output.ToArray(); }
         }
 
+        /// <summary>How many times the stand-ins printed exactly <paramref name="line"/>.</summary>
+        public int Printed(string line)
+        {
+            return Output.Count(l => l == line);
+        }
+
         public string SourceDocument(string name)
         {
             return Path.Combine(Root, "stubs/SourceDocuments", name);
