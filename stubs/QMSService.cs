@@ -61,7 +61,7 @@ namespace Stubs
         {
             CheckServiceKey();
             return tasks.Where(t => t.Value.Document != null && t.Value.Document.ID == documentID)
-                .Select(t => new TaskInfo { ID = t.Key }).ToArray();
+                .Select(t => new TaskInfo { ID = t.Key, Name = t.Value.General.TaskName }).ToArray();
         }
 
         public DocumentTask GetDocumentTask(Guid documentTaskID, DocumentTaskScope scope)

@@ -55,13 +55,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ReloadWithNothingSelectedSendsEmptyLists()
+        public void ReloadWithNothingSelectedSendsEmptyListsToTheOneTask()
         {
             int before = Triggered("TerritoryID=|ProductID=|");
 
             Reload();
+            Reload();
 
-            Assert.Equal(before + 1, Triggered("TerritoryID=|ProductID=|"));
+            Assert.Equal(before + 2, Triggered("TerritoryID=|ProductID=|"));
+            Assert.Equal(1, program.Printed("Saved task 'OnDemand Reload Task for - Golf Quest_XXX.qvw'"));
         }
     }
 }

@@ -24,6 +24,11 @@ namespace Tests
             Assert.Contains("<a id=\"lnkOpen\" href=\"http://localhost/QvAJAXZfc/opendoc.htm?document=Golf Quest_Sales01\">", page);
             Assert.True(File.Exists(program.SourceDocument("Golf Quest_Sales01.qvw")));
             Assert.Equal(1, program.Printed("Triggered task 'OnDemand Reload Task for - Golf Quest_Sales01' EDXparms=USER1"));
+
+            page = program.Get(Page + "?app=~R&D&EDXparms=R&D");
+
+            Assert.Contains("<span id=\"lblError\">R&amp;D</span>", page);
+            Assert.Contains(">http://localhost/QvAJAXZfc/opendoc.htm?document=Golf Quest_R&amp;D</a>", page);
         }
 
         [Fact]
@@ -35,6 +40,8 @@ namespace Tests
             Assert.DoesNotContain("id=\"lnkOpen\"", page);
             Assert.Empty(Directory.GetFiles(program.SourceDocument(""), "Golf Quest_Bad*"));
             Assert.DoesNotContain(program.Output, line => line != null && line.Contains("Golf Quest_Bad"));
+
+            Assert.Contains("<span id=\"lblError\">The link holds no document identifier.</span>", program.Get(Page + "?app=Bad02"));
         }
 
         [Fact]
@@ -47,10 +54,11 @@ namespace Tests
 
             page = program.PostBack(url, page, "ctl01");
 
-            // Page_Load runs the sequence on the postback too; the click clears the label and runs it again.
+            // The click clears the label and runs the sequence once more, with the task saved the first time.
             Assert.Contains("<span id=\"lblError\"></span>", page);
             Assert.Contains("<a id=\"lnkOpen\" href=\"http://localhost/QvAJAXZfc/opendoc.htm?document=Golf Quest_Sales03\">", page);
-            Assert.Equal(before + 2, program.Printed(trigger));
+            Assert.Equal(before + 1, program.Printed(trigger));
+            Assert.Equal(1, program.Printed("Saved task 'OnDemand Reload Task for - Golf Quest_Sales03'"));
         }
     }
 }

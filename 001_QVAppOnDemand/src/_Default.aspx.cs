@@ -42,6 +42,11 @@ namespace QVAppOnDemand
             startIndex++;
             //find the index of the second delimiter, which the  end delimitter for the Short URL
             int endIndex = queryString.IndexOf("&EDXparms");
+            if (startIndex == 0 || endIndex < startIndex)
+            {
+                lblError.Text = "The link holds no document identifier.";
+                return;
+            }
             //now take a substring of only the Short URL bit
             String uniqueID = queryString.Substring(startIndex, endIndex - startIndex);
 
@@ -54,15 +59,19 @@ namespace QVAppOnDemand
             //now get the parm variable passed using the found indexes and the length
             String EDXparms = queryString.Substring(posEqual, fullLength - posEqual);
 
-            lblError.Text = EDXparms;
+            lblError.Text = Server.HtmlEncode(EDXparms);
 
-            try
+            // A postback comes from the reload link, whose handler runs the sequence itself
+            if (!IsPostBack)
             {
-                startOnDemandApp();
-            }
-            catch (Exception ex)
-            {
-                lblError.Text = "Snap! Something broke:  " + ex.Message;
+                try
+                {
+                    startOnDemandApp();
+                }
+                catch (Exception ex)
+                {
+                    lblError.Text = "Snap! Something broke:  " + ex.Message;
+                }
             }
 
 
@@ -99,7 +108,7 @@ namespace QVAppOnDemand
             }
              catch (Exception ex)
             {
-                lblError.Text = ex.Message.ToString();
+                lblError.Text = Server.HtmlEncode(ex.Message.ToString());
             }
         }
 
@@ -169,6 +178,8 @@ namespace QVAppOnDemand
                     docTask.Document = docnodes[i];
                 }
             }
+            if (docTask.Document == null)
+                throw new FileNotFoundException("The copied document is not among the source documents.");
             // Assign the qlikview distribution service node and the access mode
             docTask.QDSID = discoveredServices[0].ID;
             docTask.Scope = DocumentTaskScope.All;
@@ -286,14 +297,15 @@ namespace QVAppOnDemand
             docTask.Server.Collaboration.CreatorUserNames = new string[1];
             docTask.Server.Collaboration.CreationMode = DocumentCollaborationCreationMode.All;
 
-            // Save the document task
-            Client.SaveDocumentTask(docTask);
+            // Save the document task, unless the document already has one of this name
+            if (!Client.GetTasksForDocument(docTask.Document.ID).Any(t => t.Name == docTask.General.TaskName))
+                Client.SaveDocumentTask(docTask);
             System.Threading.Thread.Sleep(5000);
 
-            //Get the task Id back from the one created above - list is in arbitrary order (no creation or access time)
+            //Get the task Id back from the one created above by its name - list is in arbitrary order (no creation or access time)
             //Threadsleep is a to ensure the task is created on the backend before we try to look for it
             TaskInfo[] documentTasks = Client.GetTasksForDocument(docTask.Document.ID);
-            targetTask = Client.GetDocumentTask(documentTasks[documentTasks.Count() - 1].ID, DocumentTaskScope.All);
+            targetTask = Client.GetDocumentTask(documentTasks.Last(t => t.Name == docTask.General.TaskName).ID, DocumentTaskScope.All);
 
 
         }
@@ -313,7 +325,7 @@ namespace QVAppOnDemand
             if (taskstatus.TaskStatus == TaskStatusValue.Completed)
             {
                 string url = AccessPointURL + targetDoc;
-                lnkOpen.Text = url;
+                lnkOpen.Text = Server.HtmlEncode(url);
                 lnkOpen.NavigateUrl = url;
                 lnkOpen.Visible = true;
             }

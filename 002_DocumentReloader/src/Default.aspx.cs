@@ -74,37 +74,39 @@ namespace DocumentReloader
         private void PopulateFilters()
 
         {
-            System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(SQLconn);
-            sqlConn.Open();
-
-
-            System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("SELECT * FROM Sales.SalesTerritory", sqlConn);
-            using (System.Data.SqlClient.SqlDataReader rd = cmd.ExecuteReader())
+            using (System.Data.SqlClient.SqlConnection sqlConn = new System.Data.SqlClient.SqlConnection(SQLconn))
             {
-                if (rd.HasRows)
-                {
-                    this.lstTerritoryID.DataTextField = "Name";
-                    this.lstTerritoryID.DataValueField = "TerritoryID";
+                sqlConn.Open();
 
-                    this.lstTerritoryID.DataSource = rd;
-                    this.lstTerritoryID.DataBind();
+
+                System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("SELECT * FROM Sales.SalesTerritory", sqlConn);
+                using (System.Data.SqlClient.SqlDataReader rd = cmd.ExecuteReader())
+                {
+                    if (rd.HasRows)
+                    {
+                        this.lstTerritoryID.DataTextField = "Name";
+                        this.lstTerritoryID.DataValueField = "TerritoryID";
+
+                        this.lstTerritoryID.DataSource = rd;
+                        this.lstTerritoryID.DataBind();
+                    }
                 }
+
+                cmd = new System.Data.SqlClient.SqlCommand("SELECT * FROM Production.Product", sqlConn);
+                using (System.Data.SqlClient.SqlDataReader rd = cmd.ExecuteReader())
+                {
+                    if (rd.HasRows)
+                    {
+                        this.lstProductID.DataTextField = "Name";
+                        this.lstProductID.DataValueField = "ProductID";
+
+                        this.lstProductID.DataSource = rd;
+                        this.lstProductID.DataBind();
+                    }
+                }     
+
+                sqlConn.Close();
             }
-
-            cmd = new System.Data.SqlClient.SqlCommand("SELECT * FROM Production.Product", sqlConn);
-            using (System.Data.SqlClient.SqlDataReader rd = cmd.ExecuteReader())
-            {
-                if (rd.HasRows)
-                {
-                    this.lstProductID.DataTextField = "Name";
-                    this.lstProductID.DataValueField = "ProductID";
-
-                    this.lstProductID.DataSource = rd;
-                    this.lstProductID.DataBind();
-                }
-            }     
-
-            sqlConn.Close();
         }
 
         private void startOnDemandApp()
@@ -123,13 +125,12 @@ namespace DocumentReloader
             Client = new QMSClient("BasicHttpBinding_IQMS", QMSURL);
             try
             {
-                // If getting the key fails, only the label is set and the sequence carries on, so
-                // the next QMS call is the one that throws.
+                // If getting the key fails, the error is passed on and the sequence stops here.
                 string serviceKey = Client.GetTimeLimitedServiceKey();
                 ServiceKeyClientMessageInspector.ServiceKey = serviceKey;
             }
             catch (Exception err)
-            { lblError.Text = err.Message.ToString(); }
+            { lblError.Text = err.Message.ToString(); throw; }
         }
 
                                 
@@ -155,9 +156,8 @@ namespace DocumentReloader
             DocumentTask newODAGTask = new DocumentTask();
                      
 
-            // If no source document matches targetDoc, Document stays null and the
-            // GetTasksForDocument call further down throws. The copied file therefore has to be
-            // visible to the distribution service by this point.
+            // The copied file has to be visible to the distribution service by this point, or
+            // no task is saved.
             for (int i = 0; i < targetSourceDocs.Length; i++)
 
             {
@@ -166,7 +166,8 @@ namespace DocumentReloader
                 {   newODAGTask.Document = targetSourceDocs[i];
                 }
             }
-            
+            if (newODAGTask.Document == null)
+                throw new FileNotFoundException("The copied document is not among the source documents.");
                   
             newODAGTask.QDSID = targetQDS[0].ID;
             newODAGTask.Scope = DocumentTaskScope.All;
@@ -278,14 +279,15 @@ namespace DocumentReloader
             newODAGTask.Server.Collaboration.CreatorUserNames = new string[1];
             newODAGTask.Server.Collaboration.CreationMode = DocumentCollaborationCreationMode.All;
 
-            // Call the API to save the Task
-            Client.SaveDocumentTask(newODAGTask);
+            // Call the API to save the Task, unless the document already has one of this name
+            if (!Client.GetTasksForDocument(newODAGTask.Document.ID).Any(t => t.Name == newODAGTask.General.TaskName))
+                Client.SaveDocumentTask(newODAGTask);
             // Delay for the tasks to be saved
             System.Threading.Thread.Sleep(3000);
             // Get the Task info
             TaskInfo[] tasks = Client.GetTasksForDocument(newODAGTask.Document.ID);
             // Get the Task for the on demand doc we just created
-            targetTask = Client.GetDocumentTask(tasks[tasks.Count() - 1].ID, DocumentTaskScope.All);
+            targetTask = Client.GetDocumentTask(tasks.Last(t => t.Name == newODAGTask.General.TaskName).ID, DocumentTaskScope.All);
         }
 
         // Trigger the Task of the ODAG App
@@ -318,7 +320,7 @@ namespace DocumentReloader
 
 
             // This builds a single string such as "TerritoryID=1,3|ProductID=707|". If nothing is
-            // selected, the list is empty, giving "TerritoryID=|".
+            // selected, the lists are empty, giving "TerritoryID=|ProductID=|".
             parameters[0] = "TerritoryID=" + string.Join(",", lstTerritory.ToArray()) + "|";  //Adding "|" delineator between TerritoryID and Product ID Lists
             parameters[0] += "ProductID=" + string.Join(",", lstProduct.ToArray()) + "|"; //Adding "|" delineator to wrap up the multiple string parameter.
 

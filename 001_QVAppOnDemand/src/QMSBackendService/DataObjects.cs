@@ -40,6 +40,7 @@ namespace QVAppOnDemand.QMSBackendService {
     [DataContract]
     public class TaskInfo {
         [DataMember] public Guid ID { get; set; }
+        [DataMember] public string Name { get; set; }
     }
 
     [DataContract]
