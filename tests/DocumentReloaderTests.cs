@@ -7,7 +7,7 @@ namespace Tests
     [Collection("Program")]
     public class DocumentReloaderTests
     {
-        private const string Page = "/002_DocumentReloader/src/Default.aspx";
+        private const string Page = "/DocumentReloader/Default.aspx";
         private readonly ProgramFixture program;
 
         public DocumentReloaderTests(ProgramFixture program)

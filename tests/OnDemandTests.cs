@@ -6,7 +6,7 @@ namespace Tests
     [Collection("Program")]
     public class OnDemandTests
     {
-        private const string Page = "/001_QVAppOnDemand/src/_Default.aspx";
+        private const string Page = "/QVAppOnDemand/_Default.aspx";
         private readonly ProgramFixture program;
 
         public OnDemandTests(ProgramFixture program)
