@@ -130,7 +130,7 @@ namespace DocumentReloader
                 ServiceKeyClientMessageInspector.ServiceKey = serviceKey;
             }
             catch (Exception err)
-            { lblError.Text = err.Message.ToString(); throw; }
+            { lblError.Text = err.Message; throw; }
         }
 
                                 
@@ -201,16 +201,16 @@ namespace DocumentReloader
             eventTrigger.Enabled = true;
 
             // Settings for Trigger            
-            List<Trigger> triggered = new List<Trigger>();
+            List<Trigger> triggers = new List<Trigger>();
 
-            triggered.Add(new Trigger());
+            triggers.Add(new Trigger());
             // The placeholder Trigger is replaced by the external event trigger, which lets
             // StartTask fire the task by name through TriggerEDXTask.
-            triggered[0] = eventTrigger;
+            triggers[0] = eventTrigger;
 
 
             newODAGTask.Triggering = new DocumentTask.TaskTriggering();
-            newODAGTask.Triggering.Triggers = triggered.ToArray();
+            newODAGTask.Triggering.Triggers = triggers.ToArray();
             newODAGTask.Triggering.ExecutionAttempts = 1;
             newODAGTask.Triggering.ExecutionTimeout = 1000;
             newODAGTask.Triggering.TaskDependencies = new TaskInfo[0];
@@ -227,14 +227,14 @@ namespace DocumentReloader
             taskDistDestination.QlikViewServer.Name = Client.GetServices(ServiceTypes.QlikViewServer)[0].Name;
             taskDistDestination.QlikViewServer.Mount = "";
 
-            DirectoryServiceObject[] td = new DirectoryServiceObject[1];
-            td[0] = new DirectoryServiceObject();
-            td[0].Type = DirectoryServiceObjectType.Authenticated;
+            DirectoryServiceObject[] recipients = new DirectoryServiceObject[1];
+            recipients[0] = new DirectoryServiceObject();
+            recipients[0].Type = DirectoryServiceObjectType.Authenticated;
 
             TaskDistributionEntry[] taskDistEntry = new TaskDistributionEntry[1];
             taskDistEntry[0] = new TaskDistributionEntry();
             taskDistEntry[0].Destination = taskDistDestination;
-            taskDistEntry[0].Recipients = td;
+            taskDistEntry[0].Recipients = recipients;
 
             
             newODAGTask.Distribute = new DocumentTask.TaskDistribute();
@@ -325,7 +325,7 @@ namespace DocumentReloader
             parameters[0] += "ProductID=" + string.Join(",", lstProduct.ToArray()) + "|"; //Adding "|" delineator to wrap up the multiple string parameter.
 
             //trigger the backend QMS task for the ODAG App using the Parameter as input to define selection for AppData
-            TriggerEDXTaskResult result = Client.TriggerEDXTask(MyQDS[0].ID, targetTask.General.TaskName, "", "EDXparms", parameters);
+            Client.TriggerEDXTask(MyQDS[0].ID, targetTask.General.TaskName, "", "EDXparms", parameters);
 
         }       
 

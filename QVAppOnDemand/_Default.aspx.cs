@@ -47,8 +47,6 @@ namespace QVAppOnDemand
                 lblError.Text = "The link holds no document identifier.";
                 return;
             }
-            //now take a substring of only the Short URL bit
-            String uniqueID = queryString.Substring(startIndex, endIndex - startIndex);
 
             // now get the value of EDXparms, in this case is the userid
             // first I need to know both indexes are where the equal sign and the length of the parm variable
@@ -108,7 +106,7 @@ namespace QVAppOnDemand
             }
              catch (Exception ex)
             {
-                lblError.Text = Server.HtmlEncode(ex.Message.ToString());
+                lblError.Text = Server.HtmlEncode(ex.Message);
             }
         }
 
@@ -208,15 +206,15 @@ namespace QVAppOnDemand
 
 
             //assign an external event trigger for the example
-            var example = new ExternalEventTrigger();
-            example.Type = TaskTriggerType.ExternalEventTrigger;
-            example.ID = Guid.NewGuid();
-            example.Password = "";
-            example.Enabled = true;
+            var eventTrigger = new ExternalEventTrigger();
+            eventTrigger.Type = TaskTriggerType.ExternalEventTrigger;
+            eventTrigger.ID = Guid.NewGuid();
+            eventTrigger.Password = "";
+            eventTrigger.Enabled = true;
 
             var triggers = new List<Trigger>();
             triggers.Add(new Trigger());
-            triggers[0] = example;
+            triggers[0] = eventTrigger;
 
             // Assign the triggering 
             docTask.Triggering = new DocumentTask.TaskTriggering();
