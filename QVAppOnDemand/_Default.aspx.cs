@@ -37,16 +37,6 @@ namespace QVAppOnDemand
         {
             // Read what came in the QueryString
             String queryString = Request.Url.Query;
-            //find the index for delimiter after the '~' sign
-            int startIndex = queryString.IndexOf("~");
-            startIndex++;
-            //find the index of the second delimiter, which the  end delimitter for the Short URL
-            int endIndex = queryString.IndexOf("&EDXparms");
-            if (startIndex == 0 || endIndex < startIndex)
-            {
-                lblError.Text = "The link holds no document identifier.";
-                return;
-            }
 
             // now get the value of EDXparms, in this case is the userid
             // first I need to know both indexes are where the equal sign and the length of the parm variable
@@ -134,6 +124,8 @@ namespace QVAppOnDemand
             startIndex++;
             //find the index of the second delimiter, which the  end delimitter for the Short URL
             int endIndex = queryString.IndexOf("&EDXparms");
+            if (startIndex == 0 || endIndex < startIndex)
+                throw new ArgumentException("The link holds no document identifier.");
             //now take a substring of only the Short URL bit
             String uniqueID = queryString.Substring(startIndex, endIndex - startIndex);
 
